@@ -29,7 +29,7 @@ public static class CommonTools
     /// Sums localPosition up the chain, ignoring parent rotation and scale; the root itself
     /// contributes zero.
     /// </summary>
-    public static Vector3 GetRootPosition(Transform transform)
+    public static Vector3 GetRootPosition(this Transform transform)
     {
         if (transform.parent == null)
             return Vector3.zero;

@@ -29,7 +29,7 @@ public class RecordManager : Singleton<RecordManager>
     #region 存档-读取
     private void ReadRecords()
     {
-        Record[] recordys = XmlConfigReader.ReadXmlConfigs<Record>("\\record", "record", true);
+        Record[] recordys = XmlConfigReader.ReadXmlConfigs<Record>("record", "record", true);
         if (recordys != null)
         {
             foreach (Record record in recordys)
@@ -40,7 +40,7 @@ public class RecordManager : Singleton<RecordManager>
             }
         }
 
-        GuideRecord[] recordys2 = XmlConfigReader.ReadXmlConfigs<GuideRecord>("\\record", "guide", true);
+        GuideRecord[] recordys2 = XmlConfigReader.ReadXmlConfigs<GuideRecord>("record", "guide", true);
         if (recordys2 != null)
         {
             foreach (GuideRecord guide in recordys2)

@@ -30,12 +30,12 @@ public class XmlConfigReader
                 // elsewhere.
                 if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
                 {
-                    XmlReader reader = XmlReader.Create(Application.persistentDataPath + "\\" + path + "\\" + xmlName + ".xml", xmlReaderSetting);
+                    XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
                     xmlDoc.Load(reader);
                 }
                 else
                 {
-                    XmlReader reader = XmlReader.Create(Application.dataPath + "\\" + path + "\\" + xmlName + ".xml", xmlReaderSetting);
+                    XmlReader reader = XmlReader.Create(Application.dataPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
                     xmlDoc.Load(reader);
                 }
             }
@@ -57,7 +57,7 @@ public class XmlConfigReader
                 }
                 else
                 {
-                    XmlReader reader = XmlReader.Create(Application.streamingAssetsPath + "\\" + path + "\\" + xmlName + ".xml", xmlReaderSetting);
+                    XmlReader reader = XmlReader.Create(Application.streamingAssetsPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
                     xmlDoc.Load(reader);
                 }
             }
