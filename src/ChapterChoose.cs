@@ -1,6 +1,6 @@
 /*
  * Drives the chapter and level picker. Start finds three chapter tabs and the scrolling level grid
- * under this object, sets the starting page from the chapter stored in Params (1 when none is
+ * under this object, opens the page holding the chapter stored in Params (1 when none is
  * stored), then calls OnChangeChapter. Tabs show three chapters per page. ChangeChapterPage clamps
  * the page, relabels the tabs and makes the page's first chapter current. OnChangeChapter swaps
  * the background, highlights the current tab and rebuilds the level grid. Child buttons call back
@@ -61,7 +61,7 @@ public class ChapterChoose : MonoBehaviour {
 			ChangeChapterPage (1);
 			OnChangeChapter ();
 		} else {
-			ChangeChapterPage (Singleton<Params>.Instance.chapter);
+			ChangeChapterPage ((Singleton<Params>.Instance.chapter + 2) / 3);
 			OnChangeChapter ();
 		}
 	}

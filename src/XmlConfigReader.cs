@@ -26,8 +26,8 @@ public class XmlConfigReader
             xmlReaderSetting.IgnoreComments = true;
             if (readwrite)
             {
-                // Writable files live in persistentDataPath on mobile and under the data folder
-                // elsewhere.
+                // Writable files live in persistentDataPath on every platform, where RecordManager
+                // writes them.
                 if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
                 {
                     XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
@@ -35,7 +35,7 @@ public class XmlConfigReader
                 }
                 else
                 {
-                    XmlReader reader = XmlReader.Create(Application.dataPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
+                    XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
                     xmlDoc.Load(reader);
                 }
             }

@@ -193,7 +193,7 @@ public class Player
     public GameObject Find(string path)
     {
         GameObject found = null;
-        foreach (string part in path.Split('/'))
+        foreach (string part in path.Trim('/').Split('/'))
         {
             string name = part;
             int n = 0;
