@@ -53,10 +53,9 @@ public class GridMap : MonoBehaviour
         foreach (Vector2 pt in blockCells)
         {
             int xx = Mathf.RoundToInt(pt.x), yy = Mathf.RoundToInt(pt.y);
-            // Block entries outside the grid are skipped. Row 0 is also skipped because y must be
-            // greater than 0.
+            // Block entries outside the grid are skipped.
             if (xx >= 0 && xx < cellMap.GetLength(0) &&
-                yy > 0 && yy < cellMap.GetLength(1))
+                yy >= 0 && yy < cellMap.GetLength(1))
             {
                 Cell blockCell = cellMap[xx, yy];
                 blockCell.SetBlock(true);

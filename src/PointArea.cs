@@ -40,11 +40,11 @@ public class PointArea : MonoBehaviour {
 				state = 2;
 			}
 		} else if (state == 2) { // fade
-			// Alpha is read from baseText only and applied to the base and combo texts; the gold
-			// text keeps its alpha until the object is destroyed.
+			// Alpha is read from baseText only and applied to all three texts.
 			float curAlpha = Mathf.Max (baseText.color.a - Time.deltaTime / staySeconds, 0f);
 			baseText.color = new Color (baseText.color.r, baseText.color.g, baseText.color.b, curAlpha);
 			comboText.color = new Color (comboText.color.r, comboText.color.g, comboText.color.b, curAlpha);
+			goldText.color = new Color (goldText.color.r, goldText.color.g, goldText.color.b, curAlpha);
 			if (curAlpha == 0) {
 				//完成
 				Destroy(this.gameObject);

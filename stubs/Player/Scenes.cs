@@ -14,6 +14,7 @@ public static class Scenes
         Engine.RegisterScene("Opening", 0, Opening);
         Engine.RegisterScene("Start", 1, StartScene);
         Engine.RegisterScene("Loading", 2, Loading);
+        Engine.RegisterScene("Main", 3, MainScene);
     }
 
     // ---- helpers ----
@@ -179,6 +180,214 @@ public static class Scenes
         Img("lock", tile.transform, 0, 0, 60, 60).sprite = lockSprite;
         tile.AddComponent<SectionButton>();
         return tile;
+    }
+
+    // ---- Main (3) ----
+
+    /// <summary>Food footprints by id: one, two and three cells, the centre cell under the pointer.</summary>
+    static readonly Vector2[][] footprints =
+    {
+        new[] { new Vector2(0, 0) },
+        new[] { new Vector2(0, 0) },
+        new[] { new Vector2(0, 0), new Vector2(0, 1) },
+        new[] { new Vector2(0, 0), new Vector2(1, 0) },
+        new[] { new Vector2(-1, 0), new Vector2(0, 0), new Vector2(1, 0) },
+        new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1) },
+    };
+
+    static void MainScene()
+    {
+        new GameObject("Main Camera").AddComponent<Camera>();
+
+        GameObject play = Canvas("PlayCanvas");
+        GameObject under = Canvas("UnderCanvas");
+        GameObject cover = Canvas("CoverCanvas");
+        GameObject result = Canvas("ResultCanvas");
+        GameObject guide = Canvas("GuideCanvas");
+
+        GameManager game = new GameObject("GameManager").AddComponent<GameManager>();
+        GridManager grid = new GameObject("GridManager").AddComponent<GridManager>();
+        ButtonManager buttons = new GameObject("ButtonManager").AddComponent<ButtonManager>();
+        RoleManager roles = new GameObject("RoleManager").AddComponent<RoleManager>();
+        EventManager events = new GameObject("EventManager").AddComponent<EventManager>();
+
+        // the play canvas
+        Image clock = Img("imgTime", play.transform, -700, 460, 300, 80, "time_back");
+        GameObject digits = Ui("numTime", clock.transform, 0, 0, 240, 60);
+        foreach (var (n, x) in new[] { ("M1", -90), ("M2", -45), ("S1", 45), ("S2", 90) })
+            Img(n, digits.transform, x, 0, 40, 50);
+        game.timeController = With<TimeControl>(clock);
+
+        Image scoreBack = Img("imgScoreBar", play.transform, 0, 460, 700, 100, "score_back");
+        GameObject line = Ui("imgExpLine", scoreBack.transform, 100, 0, 450, 40);
+        for (int i = 1; i <= 3; i++)
+        {
+            Ui("Slider" + i, line.transform, (i - 2) * 150, 0, 150, 20).AddComponent<Slider>();
+            GameObject star = Ui("imgStar" + i, line.transform, (i - 1) * 150 - 75, 0, 40, 40);
+            Img("imgStarEmpty1", star.transform, 0, 0, 40, 40, "star_empty");
+            Img("imgStarFull1", star.transform, 0, 0, 40, 40, "star_full", false);
+        }
+        GameObject scoreNumbers = Ui("numScore", Ui("imgScore", scoreBack.transform, -250, 0, 200, 60).transform, 0, 0, 200, 60);
+        for (int i = 1; i <= 4; i++)
+            Img("Num" + i, scoreNumbers.transform, (i - 2.5f) * 40, 0, 40, 50);
+        game.scoreController = With<ScoreControl>(scoreBack);
+
+        With<Pause>(Img("btnPause", play.transform, 860, 460, 90, 90, "btn_pause")).pause = true;
+        With<End>(Img("btnEnd", play.transform, 760, 460, 90, 90, "btn_end"));
+        RotateSelf fan = With<RotateSelf>(Img("imgFan", play.transform, -860, -420, 120, 120, "fan"));
+        fan.rotateValue = 20;
+        fan.speed = 40;
+
+        Image combo = Img("imgCombo", play.transform, 600, 250, 200, 100, "combo_back");
+        Img("N1", combo.transform, -25, 0, 50, 60);
+        Img("N2", combo.transform, 25, 0, 50, 60);
+        roles.comboEditer = With<ComboEdit>(combo);
+
+        GarbageBox bin = With<GarbageBox>(Img("imgBin", play.transform, 800, -450, 160, 160, "bin"));
+        bin.waitPos = new Vector3(800, -450, 0);
+        bin.targetPos = new Vector3(800, -330, 0);
+        roles.garbageBox = bin;
+        GameObject range = Ui("binRange", play.transform, 800, -400, 300, 300, false);
+        range.AddComponent<GarbageCheckRange>().garbageBox = bin;
+        roles.garbageCheckRange = range;
+
+        GameObject bar = Img("FoodButtons", play.transform, -100, -440, 640, 160, "button_bar").gameObject;
+        buttons.buttonPlaces = Enumerable.Range(1, 4).Select(i => Ui("slot" + i, bar.transform, (i - 2.5f) * 140, 0, 120, 120)).ToList();
+        buttons.leftObj = Img("btnLeft", bar.transform, -330, 0, 50, 80, "arrow_left").gameObject;
+        buttons.leftObj.AddComponent<ButtonChangePage>().inc = -1;
+        buttons.rightObj = Img("btnRight", bar.transform, 330, 0, 50, 80, "arrow_right").gameObject;
+        buttons.rightObj.AddComponent<ButtonChangePage>().inc = 1;
+
+        // the customers
+        GameObject seats = Ui("imgRoles", Ui("smallGameFightUI", under.transform, 0, 300, 1920, 400).transform, 0, 0, 1920, 400);
+        GameObject pointArea = Ui("PointArea", null);
+        Label("PointBase", pointArea.transform);
+        Label("PointCombo", pointArea.transform, "", 0, -30);
+        Label("PointGold", pointArea.transform, "", 0, -60);
+        pointArea.AddComponent<PointArea>();
+        Engine.MakeAsset(pointArea);
+        var over = new Material("role_over");
+        for (int i = 1; i <= 3; i++)
+        {
+            GameObject seat = Ui("imgRole" + i, seats.transform, (i - 2) * 500, 0, 300, 360);
+            Image icon = Img("imgRoleIcon1", seat.transform, 0, 0, 260, 300, "role");
+            icon.gameObject.AddComponent<Animator>();
+            icon.gameObject.AddComponent<RoleAnimationReceiver>();
+            GameObject dialog = Img("imgDialogPlate", seat.transform, 120, 150, 200, 80, "dialog").gameObject;
+            for (int f = 1; f <= 3; f++)
+                Img("imgNeedItem" + f, dialog.transform, (f - 2) * 60, 0, 50, 50);
+            GameObject hearts = Ui("imgHeart1", seat.transform, 0, -160, 150, 40);
+            for (int h = 1; h <= 3; h++)
+                Img("imgHeart" + h, hearts.transform, (h - 2) * 45, 0, 40, 40, "heart");
+            GameObject plate = Ui("plate", seat.transform, 0, -120, 200, 60);
+            plate.AddComponent<SpriteRenderer>();
+            plate.AddComponent<PlateController>();
+            Img("mask", plate.transform, 0, 0, 200, 60, "plate_mask", false);
+            Role role = seat.AddComponent<Role>();
+            role.overMaterial = over;
+            role.pointAreaPrefab = pointArea;
+        }
+
+        // the pause cover and the result panels
+        With<Pause>(Img("btnResume", cover.transform, 0, 0, 300, 120, "btn_resume")).pause = false;
+        cover.SetActive(false);
+        GameObject end = Img("EndPanel", result.transform, 0, 0, 800, 600, "end_back").gameObject;
+        GameObject endNumbers = Ui("imgScoreNums", Ui("imgScore", Ui("imgSettlementScore", end.transform, 0, 0, 400, 80).transform).transform, 0, 0, 200, 60);
+        for (int i = 1; i <= 4; i++)
+            Img("score" + i, endNumbers.transform, (i - 2.5f) * 40, 0, 40, 50);
+        GameObject endStars = Ui("imgSettlementStar", end.transform, 0, 120, 300, 80);
+        for (int i = 1; i <= 3; i++)
+            Img("imgStar" + i, endStars.transform, (i - 2) * 90, 0, 80, 80, "star_empty");
+        GameObject level = Ui("imgLvNum", Ui("imgLv", Ui("imgSettlementbg", end.transform, 0, 220, 400, 100).transform).transform, 0, 0, 100, 60);
+        foreach (var (n, x) in new[] { ("Middle", 0), ("Left", -25), ("Right", 25) })
+            Img(n, level.transform, x, 0, 50, 60);
+        With<Next>(Img("btnNext", end.transform, 200, -220, 160, 80, "btn_next"));
+        With<Restart>(Img("btnRestart", end.transform, 0, -220, 160, 80, "btn_restart"));
+        With<Back>(Img("btnBack", end.transform, -200, -220, 160, 80, "btn_back"));
+        EndPanel endPanel = end.AddComponent<EndPanel>();
+        endPanel.fullStar = Art("star_full");
+        endPanel.emptyStar = Art("star_empty");
+        game.endPanel = endPanel;
+        GameObject fail = Img("FailPanel", result.transform, 0, 0, 800, 600, "fail_back").gameObject;
+        GameObject failNumbers = Ui("imgScoreNums", Ui("imgScore", Ui("imgSettlementScore", fail.transform, 0, 0, 400, 80).transform).transform, 0, 0, 200, 60);
+        for (int i = 1; i <= 4; i++)
+            Img("score" + i, failNumbers.transform, (i - 2.5f) * 40, 0, 40, 50);
+        With<Restart>(Img("btnRestart", fail.transform, 150, -220, 160, 80, "btn_restart"));
+        With<Back>(Img("btnBack", fail.transform, -150, -220, 160, 80, "btn_back"));
+        game.failPanel = fail.AddComponent<FailPanel>();
+
+        // the guides
+        Image coverImage = Img("cover", guide.transform, 0, 0, 1920, 1080, "guide_cover");
+        coverImage.color = new Color(0, 0, 0, 0.6f);
+        coverImage.material = new Material("guide_mask");
+        coverImage.gameObject.AddComponent<GuideCoverMask>();
+        GuideManager guides = guide.AddComponent<GuideManager>();
+        GameObject guideMessage = Img("guideMessage", null, 0, 0, 700, 200, "guide_message").gameObject;
+        Label("Text", guideMessage.transform);
+        guides.guideMessagePrefab = Engine.MakeAsset(guideMessage);
+        guides.guideClickPrefab = Engine.MakeAsset(Img("guideClick", null, 0, 0, 80, 80, "guide_hand").gameObject);
+        GameObject guideDrag = Ui("guideDrag", null, 0, 0, 1920, 1080);
+        Img("point", guideDrag.transform, 0, 0, 80, 80, "guide_hand").gameObject.AddComponent<Animator>().runtimeAnimatorController =
+            Anim("guide_drag", 0.5f, (0.5f, "OnDrag1AnimFinish"));
+        guideDrag.transform.Find("point").gameObject.AddComponent<GuideDrag>();
+        guides.guideDragPrefab = Engine.MakeAsset(guideDrag);
+
+        new GameObject("ExitListener").AddComponent<ExitListener>();
+
+        // the rest of the prefabs
+        game.playCanvas = play;
+        game.readyGoPrefab = Engine.MakeAsset(Img("ReadyGo", null, 0, 0, 600, 300, "ready_go").gameObject);
+        game.readyGoPrefab.AddComponent<ReadyGo>();
+        game.readyGoPrefab.AddComponent<Animator>().runtimeAnimatorController = Anim("ready_go", 2f, (0f, "OnPlayStart"), (2f, "OnPlayEnd"));
+
+        grid.playCanvas = play.GetComponent<Canvas>();
+        var map = new GameObject("map1");
+        GridMap gridMap = map.AddComponent<GridMap>();
+        gridMap.width = 9;
+        gridMap.height = 5;
+        gridMap.mapkey = 1;
+        gridMap.blockCells = new List<Vector2> { new Vector2(4, 0), new Vector2(2, 3), new Vector2(7, 2) };
+        gridMap.cellPrefab = Engine.MakeAsset(With<Cell>(Img("cell", null, 0, 0, Config.CELL_X, Config.CELL_Y, "cell")).gameObject);
+        GameObject fire = Ui("fire", null, 0, 0, Config.CELL_X, Config.CELL_Y);
+        fire.AddComponent<Fire>();
+        Img("fireAnim", fire.transform, 0, 0, Config.CELL_X, Config.CELL_Y, "fire").gameObject.AddComponent<Animator>();
+        gridMap.cellFirePrefab = Engine.MakeAsset(fire);
+        grid.mapPrefabs = new List<GameObject> { Engine.MakeAsset(map) };
+
+        buttons.buttons = new List<GameObject>();
+        for (int id = 1; id <= footprints.Length; id++)
+        {
+            Image food = Img("food" + id, null, 0, 0, Config.CELL_X, Config.CELL_Y, "food" + id + "_raw");
+            FoodHandler handler = With<FoodHandler>(food);
+            handler.foodKey = id;
+            handler.relatePos = footprints[id - 1].ToList();
+            handler.rawSprite = food.sprite;
+            handler.doneSprite = Art("food" + id + "_done");
+            handler.destroySprite = Art("food" + id + "_burnt");
+            GameObject counting = Ui("SingleCounting", food.transform, 0, 50, 80, 30);
+            GameObject slider = Ui("Slider", counting.transform, 0, 0, 80, 12);
+            slider.AddComponent<Slider>();
+            Img("Background", slider.transform, 0, 0, 80, 12);
+            Img("Fill", Ui("Fill Area", slider.transform, 0, 0, 80, 12).transform, 0, 0, 80, 12);
+            Label("Text", counting.transform);
+            SingleCounting timer = counting.AddComponent<SingleCounting>();
+            timer.kaoBG = Art("cooking_back");
+            timer.kaoTiao = Art("cooking_bar");
+            timer.shuBG = Art("done_back");
+            timer.shuTiao = Art("done_bar");
+            Engine.MakeAsset(food.gameObject);
+
+            Image button = Img("FoodButton" + id, null, 0, 0, 120, 120, "button_food" + id);
+            FoodButtonHandler buttonHandler = With<FoodButtonHandler>(button);
+            buttonHandler.foodPrefab = food.gameObject;
+            buttonHandler.smallSprite = Art("small_food" + id);
+            buttons.buttons.Add(Engine.MakeAsset(button.gameObject));
+        }
+
+        events.playCanvas = play;
+        Image cat = Img("cat", null, 0, 0, 200, 120, "cat1");
+        With<CatControl>(cat).catSprites = new[] { Art("cat1"), Art("cat2") };
+        events.catPrefab = Engine.MakeAsset(cat.gameObject);
     }
 
     // ---- Loading (2) ----
