@@ -36,13 +36,12 @@ public class ConfigTests : TestWorld
     {
         Assert.Null(XmlConfigReader.ReadXmlConfigs<FoodConfig>("NoSuchTable"));
 
-        Application.dataPath = DataFolder("Chapter", "\t<unit chapter=\"2\"/>");
+        Application.dataPath = DataFolder(("Chapter", "\t<unit chapter=\"2\"/>"), ("ChapterName", "\t<unit chapter=\"1\"/>"));
         ChapterSectionConfig row = Assert.Single(XmlConfigReader.ReadXmlConfigs<ChapterSectionConfig>("Chapter"));
         Assert.Equal(2, row.chapter);
         Assert.Equal(0, row.playTime);
         Assert.Empty(row.events);
 
-        Application.dataPath = DataFolder("ChapterName", "\t<unit chapter=\"1\"/>");
         Assert.Equal("", Assert.Single(XmlConfigReader.ReadXmlConfigs<ChapterNameConfig>("ChapterName")).name);
     }
 }

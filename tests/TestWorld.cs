@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -58,12 +59,71 @@ public abstract class TestWorld : IDisposable
         File.WriteAllText(Path.Combine(dir, "record.xml"), rows.Append("</def>").ToString());
     }
 
-    /// <summary>Writes one table under a data folder of the test's own.</summary>
-    protected string DataFolder(string table, string rows)
+    /// <summary>A data folder of the test's own: the shipped one with some tables written anew.</summary>
+    protected string DataFolder(params (string table, string rows)[] tables)
     {
         string data = Path.Combine(persistent, "data");
-        Directory.CreateDirectory(Path.Combine(data, "StreamingAssets", "xml"));
-        File.WriteAllText(Path.Combine(data, "StreamingAssets", "xml", table + ".xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<def>\n" + rows + "\n</def>\n");
+        foreach (string dir in new[] { "StreamingAssets", "Resources" })
+            foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+            {
+                string to = Path.Combine(data, Path.GetRelativePath(AppContext.BaseDirectory, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to, true);
+            }
+        foreach (var (table, rows) in tables)
+            File.WriteAllText(Path.Combine(data, "StreamingAssets", "xml", table + ".xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<def>\n" + rows + "\n</def>\n");
         return data;
+    }
+
+    protected static string Level(int chapter, int section, int time = 60, string score = "30,60,90", string foods = "1,2,3", string events = "") =>
+        "<unit chapter=\"" + chapter + "\" section=\"" + section + "\" role=\"1,2\" time=\"" + time + "\" disappear=\"10\" refreshTime=\"3\" score=\"" + score
+        + "\" provideFood=\"" + foods + "\" eventId=\"" + events + "\"/>";
+
+    /// <summary>Marks guides as finished, as RecordManager writes them.</summary>
+    protected void Guides(params GuideEnum[] guides)
+    {
+        Directory.CreateDirectory(Path.Combine(persistent, "record"));
+        File.WriteAllText(Path.Combine(persistent, "record", "guide.xml"),
+            "<def>" + string.Concat(guides.Select(g => "<unit guideId=\"" + (int)g + "\" done=\"1\"/>")) + "</def>");
+    }
+
+    protected static readonly GuideEnum[] AllGuides = { GuideEnum.GUIDE_ROOKIE, GuideEnum.GUIDE_GOLDEN, GuideEnum.GUIDE_CAT, GuideEnum.GUIDE_FIRE };
+
+    protected const string Play = "PlayCanvas/";
+    protected static string CellAt(int col, int row) => Play + "cell(Clone)[" + (col * 5 + row) + "]";
+    protected static string Seat(int seat) => "UnderCanvas/smallGameFightUI/imgRoles/imgRole" + seat;
+    protected static string Button(int slot, int food) => Play + "FoodButtons/slot" + slot + "/FoodButton" + food + "(Clone)";
+
+    /// <summary>Chooses a level of chapter 1 from the chooser and waits for the ready-go to end.</summary>
+    protected Player PlayLevel(int section = 1, string dataPath = null)
+    {
+        Player player = StartPlayer(dataPath);
+        player.Click("HomeCanvas/btnStart");
+        player.Click(Tile(section));
+        player.Click("GoCanvas/smallGameStartBg/btnGo");
+        for (int i = 0; i < 100 && !(GameManager.Instance && GameManager.Instance.boGaming); i++)
+            player.Wait(0.1f);
+        Assert.True(GameManager.Instance.boGaming);
+        return player;
+    }
+
+    /// <summary>Drags a food from its button onto a cell and lets go.</summary>
+    protected static void Place(Player player, int slot, int food, int col, int row)
+    {
+        player.Down(Button(slot, food));
+        player.Mouse(CellAt(col, row));
+        player.Up();
+    }
+
+    /// <summary>The foods a seat's customer still wants, read off its dialog.</summary>
+    protected static int[] Wanted(Player player, int seat) =>
+        Enumerable.Range(1, 3).Select(i => SpriteOf(player, Seat(seat) + "/imgDialogPlate/imgNeedItem" + i))
+            .Where(n => n != null).Select(n => int.Parse(n.Substring("small_food".Length))).ToArray();
+
+    protected static void Serve(Player player, string food, int seat)
+    {
+        player.Down(food);
+        player.Enter(Seat(seat));
+        player.Up();
     }
 }

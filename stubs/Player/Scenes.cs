@@ -291,6 +291,7 @@ public static class Scenes
         // the pause cover and the result panels
         With<Pause>(Img("btnResume", cover.transform, 0, 0, 300, 120, "btn_resume")).pause = false;
         cover.SetActive(false);
+        game.coverCanvas = cover;
         GameObject end = Img("EndPanel", result.transform, 0, 0, 800, 600, "end_back").gameObject;
         GameObject endNumbers = Ui("imgScoreNums", Ui("imgScore", Ui("imgSettlementScore", end.transform, 0, 0, 400, 80).transform).transform, 0, 0, 200, 60);
         for (int i = 1; i <= 4; i++)
