@@ -41,8 +41,10 @@ public class Fire : MonoBehaviour, IPointerClickHandler, Pauser
                 Destroy(gameObject);
                 transform.parent.gameObject.GetComponent<Cell>().RemoveFireState();
 
-                // Moves an active guide on to its next frame once the fire is out.
-                GuideManager.Instance.ChangeFrameOutside();
+                // Ends the fire guide once the fire is out; other guides are left as they are.
+                if (GuideManager.Instance.fire_wait) {
+                    GuideManager.Instance.ChangeFrameOutside();
+                }
             }
         }
     }

@@ -62,7 +62,7 @@ public abstract class TestWorld : IDisposable
     /// <summary>A data folder of the test's own: the shipped one with some tables written anew.</summary>
     protected string DataFolder(params (string table, string rows)[] tables)
     {
-        string data = Path.Combine(persistent, "data");
+        string data = Path.Combine(persistent, "data", Guid.NewGuid().ToString("N"));
         foreach (string dir in new[] { "StreamingAssets", "Resources" })
             foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, dir), "*", SearchOption.AllDirectories))
             {

@@ -2,6 +2,7 @@
 // commands for pointer, keys and time. Program.cs reads them from standard input; tests call the
 // same methods.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -217,11 +218,43 @@ public class Player
             throw new PlayerException(path + " is inactive");
         Input.mousePosition = Centre(target);
         Vector2 screen = Input.mousePosition;
-        for (Transform t = target.transform; t != null; t = t.parent)
+        if (!Accepts(target, screen))
+            throw new PlayerException(path + " does not take the pointer there");
+        // a raycast filter drawn above the target that takes the point covers it, as a guide's cover does
+        var drawn = new List<GameObject>();
+        foreach (GameObject root in Engine.Roots())
+            Drawn(root, drawn);
+        foreach (GameObject above in drawn.Skip(drawn.IndexOf(target) + 1))
+            if (!Below(above, target) && Handlers<ICanvasRaycastFilter>(above).Length > 0 && Inside(above, screen) && Accepts(above, screen))
+                throw new PlayerException(path + " is covered by " + above.name);
+        return target;
+    }
+
+    static bool Accepts(GameObject go, Vector2 screen)
+    {
+        for (Transform t = go.transform; t != null; t = t.parent)
             foreach (var filter in Handlers<ICanvasRaycastFilter>(t.gameObject))
                 if (!filter.IsRaycastLocationValid(screen, Camera.main))
-                    throw new PlayerException(path + " does not take the pointer there");
-        return target;
+                    return false;
+        return true;
+    }
+
+    static void Drawn(GameObject go, List<GameObject> list)
+    {
+        if (!go.activeInHierarchy)
+            return;
+        list.Add(go);
+        for (int i = 0; i < go.transform.childCount; i++)
+            if (go.transform.GetChild(i).gameObject)
+                Drawn(go.transform.GetChild(i).gameObject, list);
+    }
+
+    static bool Below(GameObject go, GameObject ancestor)
+    {
+        for (Transform t = go.transform; t != null; t = t.parent)
+            if (t == ancestor.transform)
+                return true;
+        return false;
     }
 
     static Vector3 Centre(GameObject go)
