@@ -7,7 +7,6 @@ using Xunit;
 public class EventTests : TestWorld
 {
     const string Cover = "GuideCanvas/cover";
-    static readonly (string, string) OnlyFood1 = ("Role", "<unit ID=\"1\" food=\"1\" deductScore=\"5\"/><unit ID=\"2\" food=\"1\" deductScore=\"5\"/>");
 
     static string Golden(int mutex = 0) =>
         "<unit eventId=\"1\" eventType=\"1\" prop=\"1\" mutextype=\"" + mutex + "\" goldenExtraNum=\"1\" goldenExtraScore=\"20\" goldenAppearInterval=\"0\"/>";

@@ -138,9 +138,6 @@ public class LevelTests : TestWorld
         Assert.False(player.Find(Play + "food1(Clone)/SingleCounting").activeSelf);
     }
 
-    /// <summary>Every customer orders food 1 only.</summary>
-    static readonly (string, string) OnlyFood1 = ("Role", "<unit ID=\"1\" food=\"1\" deductScore=\"5\"/><unit ID=\"2\" food=\"1\" deductScore=\"5\"/>");
-
     [Fact]
     public void ServingTheRightDishScoresAndAWrongOneCostsAHeart()
     {

@@ -87,6 +87,9 @@ public abstract class TestWorld : IDisposable
             "<def>" + string.Concat(guides.Select(g => "<unit guideId=\"" + (int)g + "\" done=\"1\"/>")) + "</def>");
     }
 
+    /// <summary>Every customer orders food 1 only.</summary>
+    protected static readonly (string, string) OnlyFood1 = ("Role", "<unit ID=\"1\" food=\"1\" deductScore=\"5\"/><unit ID=\"2\" food=\"1\" deductScore=\"5\"/>");
+
     protected static readonly GuideEnum[] AllGuides = { GuideEnum.GUIDE_ROOKIE, GuideEnum.GUIDE_GOLDEN, GuideEnum.GUIDE_CAT, GuideEnum.GUIDE_FIRE };
 
     protected const string Play = "PlayCanvas/";

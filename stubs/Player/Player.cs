@@ -136,23 +136,16 @@ public class Player
         Engine.Frame();
     }
 
-    public void Enter(string path)
-    {
-        GameObject target = Reach(path);
-        var data = Pointer();
-        for (Transform t = target.transform; t != null; t = t.parent)
-            foreach (var h in Handlers<IPointerEnterHandler>(t.gameObject))
-                h.OnPointerEnter(data);
-        Engine.Frame();
-    }
+    public void Enter(string path) => Hover<IPointerEnterHandler>(Reach(path), h => h.OnPointerEnter(Pointer()));
 
-    public void Exit(string path)
+    public void Exit(string path) => Hover<IPointerExitHandler>(Find(path), h => h.OnPointerExit(Pointer()));
+
+    /// <summary>The object and each of its parents hear the pointer enter or leave.</summary>
+    static void Hover<T>(GameObject target, Action<T> call)
     {
-        GameObject target = Find(path);
-        var data = Pointer();
         for (Transform t = target.transform; t != null; t = t.parent)
-            foreach (var h in Handlers<IPointerExitHandler>(t.gameObject))
-                h.OnPointerExit(data);
+            foreach (T h in Handlers<T>(t.gameObject))
+                call(h);
         Engine.Frame();
     }
 

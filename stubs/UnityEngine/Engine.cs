@@ -93,7 +93,6 @@ namespace UnityEngine
         public static void Frame()
         {
             FrameCount++;
-            Time.time = (float)(FrameCount * (double)Time.deltaTime);
             Input.BeginFrame();
             foreach (AsyncOperation op in loadOps)
                 op.progressValue = Math.Min(0.9f, op.progressValue + 0.3f);
@@ -220,21 +219,6 @@ namespace UnityEngine
             go.components.Add(c);
             components.Add(c);
             return c;
-        }
-
-        internal static void ReplaceTransform(GameObject go)
-        {
-            Transform old = go.transform;
-            var rt = (RectTransform)NewComponent(go, typeof(RectTransform));
-            go.components.Remove(rt);
-            go.components[go.components.IndexOf(old)] = rt;
-            rt.m_LocalPosition = old.m_LocalPosition; rt.m_LocalRotation = old.m_LocalRotation; rt.m_LocalScale = old.m_LocalScale;
-            rt.parentTransform = old.parentTransform;
-            var siblings = old.parentTransform is null ? RootList : old.parentTransform.children;
-            siblings[siblings.IndexOf(old)] = rt;
-            foreach (Transform c in old.children) { c.parentTransform = rt; rt.children.Add(c); }
-            old.destroyed = true;
-            go.transform = rt;
         }
 
         internal static void OnComponentAdded(Component c)
@@ -473,15 +457,6 @@ namespace UnityEngine
             coroutines.Add(co);
             Advance(co);
             return co;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == (Object)owner).ToArray())
-            {
-                co.done = true;
-                coroutines.Remove(co);
-            }
         }
 
         static void Advance(Coroutine co)

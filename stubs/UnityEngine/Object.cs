@@ -69,11 +69,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (typeof(Transform).IsAssignableFrom(type))
-            {
-                if (type == typeof(RectTransform) && !(transform is RectTransform))
-                    Engine.ReplaceTransform(this);
                 return transform;
-            }
             Component c = Engine.NewComponent(this, type);
             Engine.OnComponentAdded(c);
             return c;
@@ -178,7 +174,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class Transform : Component, IEnumerable
@@ -258,10 +253,7 @@ namespace UnityEngine
         }
 
         List<Transform> Siblings => parentTransform is null ? Engine.RootList : parentTransform.children;
-        public int GetSiblingIndex() => Siblings.IndexOf(this);
-        public void SetSiblingIndex(int index) { var s = Siblings; s.Remove(this); s.Insert(Math.Clamp(index, 0, s.Count), this); }
         public void SetAsLastSibling() { var s = Siblings; s.Remove(this); s.Add(this); }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
     }
@@ -273,7 +265,6 @@ namespace UnityEngine
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
         public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
         public Rect rect => new Rect(-m_SizeDelta.x * m_Pivot.x, -m_SizeDelta.y * m_Pivot.y, m_SizeDelta.x, m_SizeDelta.y);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
     }
 
     public class YieldInstruction { }

@@ -122,7 +122,6 @@ namespace UnityEngine.SceneManagement
         public string name => data?.name;
         public int buildIndex => data?.buildIndex ?? -1;
         public string path => data?.path;
-        public bool isLoaded => data != null;
         public GameObject[] GetRootGameObjects() => data == null ? new GameObject[0] : Engine.SceneRoots(data).ToArray();
     }
 
