@@ -382,9 +382,11 @@ public class Role : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
         {
             Singleton<SoundManager>.Instance.PlaySound(SoundEnum.CUSTOM_LEAVE);
 
-            // Golden plate state is ended on leave whether or not this plate was golden.
-            Singleton<EventManager>.Instance.GoldenPlateDone();
-            plateController.SetGolden(false);
+            if (boGolden)
+            {
+                Singleton<EventManager>.Instance.GoldenPlateDone();
+                plateController.SetGolden(false);
+            }
         }
         else
         {

@@ -132,6 +132,7 @@ public class RoleManager : Singleton<RoleManager>,GameInitializer
             {
                 currentFood.BackToPlanePosition();
                 currentFood = null;
+                selectedRole = null;
             }
             else
             {
@@ -266,6 +267,8 @@ public class RoleManager : Singleton<RoleManager>,GameInitializer
                 garbageCheckRange.SetActive(false);
                 currentFood.BackToPlanePosition();
                 currentFood = null;
+                selectedRole = null;
+                boGarbage = false;
             }
         }
     }

@@ -50,6 +50,24 @@ public class EventTests : TestWorld
     }
 
     [Fact]
+    public void APlainCustomerLeavingUnhappyKeepsTheGoldenPlateCount()
+    {
+        Guides(AllGuides);
+        string data = DataFolder(("Chapter", Level(1, 1, events: "1")), ("event", Golden()),
+            ("Role", "<unit ID=\"1\" food=\"2\" deductScore=\"5\"/><unit ID=\"2\" food=\"2\" deductScore=\"5\"/>"));
+        Player player = PlayLevel(1, data);
+        for (int i = 0; i < 3; i++)
+            Place(player, 1, 1, i, 0);
+        player.Wait(5.1f);
+        for (int i = 0; i < 3; i++)
+            Serve(player, Play + "food1(Clone)", 2);
+        Assert.False(player.Find(Seat(2)).GetComponent<Role>().hasRole);
+        player.Wait(6);
+        Assert.Single(new[] { 1, 2, 3 }, seat => player.Find(Seat(seat)).GetComponent<Role>().hasRole
+            && player.Find(Seat(seat) + "/plate").GetComponent<SpriteRenderer>().sprite.name == "plate_golden");
+    }
+
+    [Fact]
     public void ACatTakesAFoodUnlessItIsClicked()
     {
         Guides(AllGuides);

@@ -191,6 +191,24 @@ public class LevelTests : TestWorld
     }
 
     [Fact]
+    public void ABurntFoodDroppedOnACustomerLeavesNoCustomerChosen()
+    {
+        Guides(AllGuides);
+        Player player = PlayLevel(1, DataFolder(OnlyFood1));
+        Place(player, 1, 1, 0, 0);
+        player.Wait(3.1f);
+        Place(player, 1, 1, 1, 0);
+        player.Wait(6.5f);
+        Serve(player, Play + "food1(Clone)", 1);
+        GameObject done = player.Find(Play + "food1(Clone)");
+        player.Down(Play + "food1(Clone)");
+        player.Mouse(300, 300);
+        player.Up();
+        Assert.Equal(player.Find(CellAt(1, 0)).transform.localPosition, done.transform.localPosition);
+        Assert.Equal(0, GameManager.Instance.scoreController.score);
+    }
+
+    [Fact]
     public void ACustomerServedEveryOrderLeavesAndAnotherComesWhileTheComboAddsUp()
     {
         Guides(AllGuides);
@@ -404,5 +422,26 @@ public class LevelTests : TestWorld
         player.Focus(false);
         Assert.Throws<PlayerException>(() => player.Find(Play + "food2(Clone)"));
         Assert.True(GridManager.Instance.currentMap.CanGenerateTempFood());
+    }
+
+    [Fact]
+    public void LosingFocusOverACustomerOrTheBinForgetsThem()
+    {
+        Guides(AllGuides);
+        Player player = PlayLevel(1, DataFolder(OnlyFood1));
+        Place(player, 1, 1, 0, 0);
+        player.Wait(3.5f);
+        foreach (string over in new[] { Seat(1), Play + "binRange" })
+        {
+            player.Down(Play + "food1(Clone)");
+            player.Enter(over);
+            player.Focus(false);
+            player.Focus(true);
+            player.Down(Play + "food1(Clone)");
+            player.Mouse(300, 300);
+            player.Up();
+            Assert.Equal(player.Find(CellAt(0, 0)).transform.localPosition, player.Find(Play + "food1(Clone)").transform.localPosition);
+            Assert.Equal(0, GameManager.Instance.scoreController.score);
+        }
     }
 }
