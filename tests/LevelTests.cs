@@ -282,7 +282,10 @@ public class LevelTests : TestWorld
         Assert.False(role.hasRole);
         Assert.Equal(-1, RoleManager.Instance.comboNum);
         Assert.NotEqual(0, role.currentRoleId);
-        player.Send(Seat(1) + "/imgRoleIcon1", "OnLeaveClipFinished");
+        Animator animator = player.Find(Seat(1) + "/imgRoleIcon1").GetComponent<Animator>();
+        Assert.Equal(10, animator.GetInteger("state"));
+        player.Wait(1.5f);
+        Assert.Equal(0, animator.GetInteger("state"));
         Assert.Equal(0, role.currentRoleId);
         player.Wait(3);
         Assert.True(role.hasRole);

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -143,6 +144,7 @@ public class Player
     /// <summary>The object and each of its parents hear the pointer enter or leave.</summary>
     static void Hover<T>(GameObject target, Action<T> call)
     {
+        Engine.RunPendingStarts();
         for (Transform t = target.transform; t != null; t = t.parent)
             foreach (T h in Handlers<T>(t.gameObject))
                 call(h);
@@ -172,13 +174,23 @@ public class Player
 
     public void Send(string path, string method)
     {
-        if (!Engine.SendMessage(Find(path), method))
-            output.WriteLine("no script on " + path + " has " + method);
+        GameObject target = Find(path);
+        Engine.RunPendingStarts();
+        try
+        {
+            if (!Engine.SendMessage(target, method))
+                output.WriteLine("no script on " + path + " has " + method);
+        }
+        catch (TargetParameterCountException)
+        {
+            throw new PlayerException(method + " on " + path + " takes an argument");
+        }
         Engine.Frame();
     }
 
     public void Focus(bool on)
     {
+        Engine.RunPendingStarts();
         Engine.SetFocus(on);
         Engine.Frame();
     }
@@ -272,6 +284,7 @@ public class Player
     /// <summary>Gives the event to the first object up the hierarchy that handles it, as Unity's event system does.</summary>
     static GameObject Bubble<T>(GameObject target, Action<T> call)
     {
+        Engine.RunPendingStarts();
         for (Transform t = target.transform; t != null; t = t.parent)
         {
             T[] handlers = Handlers<T>(t.gameObject);

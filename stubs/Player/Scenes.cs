@@ -1,6 +1,6 @@
 // Stand-in for the game's Unity scenes and prefabs: builds, in code, the objects, names, components
-// and inspector fields that the scripts find or read. Art is named blank sprites and sounds are
-// silent clips with a length.
+// and inspector fields that the scripts find or read, and the assets they load. Art is named blank
+// sprites, sounds are silent clips with a length, and animations are empty clips with a length.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +15,18 @@ public static class Scenes
         Engine.RegisterScene("Start", 1, StartScene);
         Engine.RegisterScene("Loading", 2, Loading);
         Engine.RegisterScene("Main", 3, MainScene);
+        // the customers' controllers: clips 1 to 3 for 3 to 1 hearts left (state 13 to 11), clip 4 for leaving (state 10)
+        for (int id = 1; id <= 3; id++)
+        {
+            string name = "role-ani-" + id;
+            AnimationClip[] clips = Enumerable.Range(1, 4).Select(n => new AnimationClip { name = name + "-" + n, length = 1f }).ToArray();
+            Engine.RegisterResource("Animation/role" + id + "/" + name, new RuntimeAnimatorController
+            {
+                name = name,
+                animationClips = clips,
+                stateClips = clips.Select((clip, i) => (clip, i)).ToDictionary(p => 13 - p.i, p => p.clip),
+            });
+        }
     }
 
     // ---- helpers ----

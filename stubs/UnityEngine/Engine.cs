@@ -28,6 +28,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<AsyncOperation> loadOps = new List<AsyncOperation>();
         static readonly List<SceneDef> scenes = new List<SceneDef>();
+        internal static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static readonly SceneData keptScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, path = "" };
         static SceneDef pendingLoad;
@@ -45,6 +46,9 @@ namespace UnityEngine
             scenes.RemoveAll(s => s.index == buildIndex);
             scenes.Add(new SceneDef { name = name, index = buildIndex, build = build });
         }
+
+        /// <summary>Makes Resources.Load find the asset under path.</summary>
+        public static void RegisterResource(string path, Object asset) => Assets[path] = asset;
 
         /// <summary>Every object gone, no sceneLoaded subscriber, time back to 0.</summary>
         public static void Reset()
@@ -97,17 +101,7 @@ namespace UnityEngine
             foreach (AsyncOperation op in loadOps)
                 op.progressValue = Math.Min(0.9f, op.progressValue + 0.3f);
 
-            while (pendingStarts.Count > 0)
-            {
-                var batch = pendingStarts.ToArray();
-                pendingStarts.Clear();
-                foreach (Component c in batch)
-                    if (!c.destroyed && !c.started && c is MonoBehaviour m && m.isActiveAndEnabled)
-                    {
-                        c.started = true;
-                        Send(c, "Start");
-                    }
-            }
+            RunPendingStarts();
             foreach (Component c in components.ToArray())
                 if (c.started && !c.destroyed && c is MonoBehaviour m && m.isActiveAndEnabled)
                     Send(c, "Update");
@@ -124,6 +118,22 @@ namespace UnityEngine
                     pendingLoad = new SceneDef { name = op.target.name };
             EndOfFrame();
             Input.EndFrame();
+        }
+
+        /// <summary>Calls Start on the scripts enabled since the last frame, as Unity does before input and Update.</summary>
+        public static void RunPendingStarts()
+        {
+            while (pendingStarts.Count > 0)
+            {
+                var batch = pendingStarts.ToArray();
+                pendingStarts.Clear();
+                foreach (Component c in batch)
+                    if (!c.destroyed && !c.started && c is MonoBehaviour m && m.isActiveAndEnabled)
+                    {
+                        c.started = true;
+                        Send(c, "Start");
+                    }
+            }
         }
 
         static void EndOfFrame()

@@ -72,6 +72,8 @@ namespace UnityEngine
     {
         public static T Load<T>(string path) where T : Object
         {
+            if (Engine.Assets.TryGetValue(path, out Object asset))
+                return asset as T;
             string dir = Path.Combine(Application.dataPath, "Resources", Path.GetDirectoryName(path) ?? "");
             string file = Directory.Exists(dir)
                 ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault(f => !f.EndsWith(".meta"))
@@ -168,16 +170,18 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+        /// <summary>The clip each value of the "state" integer plays; without any, the first clip plays from enable.</summary>
+        public Dictionary<int, AnimationClip> stateClips { get; set; } = new Dictionary<int, AnimationClip>();
     }
 
-    /// <summary>Keeps speed and integers; plays its controller's first clip once from enable and fires its events.</summary>
+    /// <summary>Keeps speed and integers; plays a clip once and fires its events: the clip of the "state" value when it changes, else the first clip from enable.</summary>
     public class Animator : Behaviour
     {
         [SerializeField] RuntimeAnimatorController controller;
         readonly Dictionary<string, int> integers = new Dictionary<string, int>();
+        AnimationClip clip;
         double clipTime;
         int fired;
-        bool playing;
         public float speed = 1;
 
         public RuntimeAnimatorController runtimeAnimatorController
@@ -185,32 +189,46 @@ namespace UnityEngine
             get => controller;
             set { controller = value; if (isActiveAndEnabled) EngineEnable(); }
         }
-        public void SetInteger(string name, int value) => integers[name] = value;
+        public void SetInteger(string name, int value)
+        {
+            bool changed = GetInteger(name) != value;
+            integers[name] = value;
+            if (changed && name == "state" && controller is not null && controller.stateClips.Count > 0)
+                Play(controller.stateClips.GetValueOrDefault(value));
+        }
         public int GetInteger(string name) => integers.TryGetValue(name, out int v) ? v : 0;
         public IEnumerable<KeyValuePair<string, int>> Integers => integers.OrderBy(p => p.Key);
 
         internal override void EngineEnable()
         {
-            playing = controller is not null && controller.animationClips.Length > 0;
+            if (controller is not null && controller.stateClips.Count > 0)
+                Play(controller.stateClips.GetValueOrDefault(GetInteger("state")));
+            else
+                Play(controller?.animationClips.FirstOrDefault());
+        }
+
+        void Play(AnimationClip next)
+        {
+            clip = next;
             clipTime = 0;
             fired = 0;
         }
 
         internal void Step(float dt)
         {
-            if (!playing)
+            AnimationClip playing = clip;
+            if (playing is null)
                 return;
-            AnimationClip clip = controller.animationClips[0];
-            AnimationEvent[] events = clip.events.OrderBy(e => e.time).ToArray();
+            AnimationEvent[] events = playing.events.OrderBy(e => e.time).ToArray();
             clipTime += dt * speed;
             while (fired < events.Length && events[fired].time <= clipTime + 1e-6)
             {
                 Engine.SendMessage(gameObject, events[fired++].functionName);
-                if (destroyed || !playing)
+                if (destroyed || clip != playing)
                     return;
             }
-            if (clipTime >= clip.length && fired >= events.Length)
-                playing = false;
+            if (clipTime >= playing.length && fired >= events.Length)
+                clip = null;
         }
     }
 
