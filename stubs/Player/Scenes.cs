@@ -24,7 +24,7 @@ public static class Scenes
             {
                 name = name,
                 animationClips = clips,
-                stateClips = clips.Select((clip, i) => (clip, i)).ToDictionary(p => 13 - p.i, p => p.clip),
+                stateClips = Enumerable.Range(0, 4).ToDictionary(i => 13 - i, i => clips[i]),
             });
         }
     }
