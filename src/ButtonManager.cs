@@ -40,8 +40,8 @@ public class ButtonManager : Singleton<ButtonManager>, GameInitializer
         {
             currentButtons.Add(buttonsByKey[key].gameObject);
         }
-        // Passing 0 redraws without moving, but currentPage keeps its old value, so a shorter list
-        // can start on a page past its end.
+        // Each level opens on its first page; passing 0 redraws without moving.
+        currentPage = 0;
         RefreshButtons(0);
     }
 

@@ -61,7 +61,10 @@ public class ChapterChoose : MonoBehaviour {
 			ChangeChapterPage (1);
 			OnChangeChapter ();
 		} else {
-			ChangeChapterPage ((Singleton<Params>.Instance.chapter + 2) / 3);
+			// Paging makes the page's first chapter current, so the stored one is put back.
+			int chapter = Singleton<Params>.Instance.chapter;
+			ChangeChapterPage ((chapter + 2) / 3);
+			Singleton<Params>.Instance.ChangeChapter (chapter);
 			OnChangeChapter ();
 		}
 	}
@@ -211,8 +214,8 @@ public class ChapterChoose : MonoBehaviour {
 		// ScrollContent uses max_line to bound its row snapping.
 		scrollContent.max_line = lineCount;
 		// The collider offset and size both come from the new sizeDelta, so the box matches the
-		// resized content.
-		scrollContentCollider.offset = scrollContentRect.sizeDelta / 2;
+		// resized content; the offset goes down, as the tiles lie at negative y.
+		scrollContentCollider.offset = new Vector2 (scrollContentRect.sizeDelta.x / 2, -scrollContentRect.sizeDelta.y / 2);
 		//将滚动页重新设置到最上方
 		scrollContentRect.localPosition = new Vector3 (scrollContentRect.localPosition.x, 0, 0);
 

@@ -97,7 +97,7 @@ public static class CommonTools
         }
         catch (Exception e)
         {
-            Console.WriteLine(e.Message);
+            UnityEngine.Debug.LogError(e.Message);
         }
     }
     /// <summary>

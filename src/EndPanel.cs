@@ -37,7 +37,7 @@ public class EndPanel : MonoBehaviour
         left = transform.Find("imgSettlementbg/imgLv/imgLvNum/Left").gameObject.GetComponent<Image>();
         right = transform.Find("imgSettlementbg/imgLv/imgLvNum/Right").gameObject.GetComponent<Image>();
 
-        int section = Singleton<Params>.Instance.section;
+        int section = GameManager.Instance.GetCurrentChapterConfig().section;
         // One digit image for sections 0-9; two digit images for 10 and up, e.g. section 12 gives
         // left sprite 1 and right sprite 2. Sections of 100 or more would index past a single
         // digit.

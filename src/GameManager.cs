@@ -40,8 +40,8 @@ public class GameManager : Singleton<GameManager>
         endPanel.gameObject.SetActive(false);
         failPanel.gameObject.SetActive(false);
 
-        // With no Params instance it falls back to chapter 1, section 1, though later lines still
-        // read Params.Instance.
+        // With no Params instance it falls back to chapter 1, section 1; later lines read the
+        // chapter and section from chapterConfig.
         if (Singleton<Params>.Instance != null)
         {
             chapterConfig = Singleton<ResourceManager>.Instance.GetChapterConfig(Singleton<Params>.Instance.chapter, Singleton<Params>.Instance.section);
@@ -87,7 +87,7 @@ public class GameManager : Singleton<GameManager>
         Singleton<GridManager>.Instance.DrawGrids(1);
 
         //set music
-        Singleton<AudioManager>.Instance.ChangeScene(Singleton<Params>.Instance.chapter);
+        Singleton<AudioManager>.Instance.ChangeScene(chapterConfig.chapter);
 
         GameObject[] objs2 = Resources.FindObjectsOfTypeAll<GameObject>();
         foreach (GameObject obj in objs2)
@@ -116,7 +116,7 @@ public class GameManager : Singleton<GameManager>
         //start count down
         timeController.StartCountDown(chapterConfig.playTime);
         boGaming = true;
-        if (Singleton<Params>.Instance.chapter == 1 && Singleton<Params>.Instance.section == 1)
+        if (chapterConfig.chapter == 1 && chapterConfig.section == 1)
         {
             if(!Singleton<RecordManager>.Instance.IfGuide(GuideEnum.GUIDE_ROOKIE))
             {
@@ -191,7 +191,7 @@ public class GameManager : Singleton<GameManager>
                 endPanel.ShowFinalStar(scoreController.star);
                 endPanel.ShowFinalScore(scoreController.score);
 
-                Singleton<RecordManager>.Instance.GameSuccess(Params.Instance.chapter, Params.Instance.section, scoreController.star);
+                Singleton<RecordManager>.Instance.GameSuccess(chapterConfig.chapter, chapterConfig.section, scoreController.star);
             }
             else
             {

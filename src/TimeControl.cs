@@ -12,10 +12,11 @@ public class TimeControl : Singleton<TimeControl>,GameInitializer {
 
     public bool boPausing { get; private set; } = false;
     /// <summary>
-    /// Refused while a countdown is still running, so two coroutines never decrement together.
+    /// Refused while a countdown is still running or still ending after a forced end, so two
+    /// coroutines never decrement together.
     /// </summary>
     public void StartCountDown(int seconds) {
-        if (remainCDSeconds > 0) {
+        if (remainCDSeconds > 0 || boForceEnd) {
             Debug.LogError("Illegal Count Down!");
             return;
         }

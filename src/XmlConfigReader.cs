@@ -30,12 +30,12 @@ public class XmlConfigReader
                 // writes them.
                 if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
                 {
-                    XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
+                    using XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
                     xmlDoc.Load(reader);
                 }
                 else
                 {
-                    XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
+                    using XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
                     xmlDoc.Load(reader);
                 }
             }
@@ -45,7 +45,7 @@ public class XmlConfigReader
                 // so it is fetched with UnityWebRequest.
                 if (Application.platform == RuntimePlatform.Android)
                 {
-                    var request = UnityWebRequest.Get(Application.streamingAssetsPath + "/" + path + "/" + xmlName + ".xml");
+                    using var request = UnityWebRequest.Get(Application.streamingAssetsPath + "/" + path + "/" + xmlName + ".xml");
                     request.SendWebRequest();
                     // Busy-waits, blocking the calling thread until the request finishes.
                     while (true)
@@ -57,11 +57,11 @@ public class XmlConfigReader
                 }
                 else
                 {
-                    XmlReader reader = XmlReader.Create(Application.streamingAssetsPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
+                    using XmlReader reader = XmlReader.Create(Application.streamingAssetsPath + "/" + path + "/" + xmlName + ".xml", xmlReaderSetting);
                     xmlDoc.Load(reader);
                 }
             }
-            // Root element must be "def"; each child becomes one T. Any error logs the stack and
+            // Root element must be "def"; each child becomes one T. Any error is logged and
             // returns null, not an empty array.
             var root = xmlDoc.SelectSingleNode("def");
             var nodes = root.ChildNodes;
@@ -83,7 +83,7 @@ public class XmlConfigReader
         }
         catch(Exception e)
         {
-            Debug.Log(e.StackTrace);
+            Debug.Log(e);
             return null;
         }
     }
@@ -192,12 +192,12 @@ public class XmlConfigReader
         return obj;
     }
     /// <summary>
-    /// Empty or missing text gives the type default. Whole numbers parse with the current culture,
-    /// decimals with the invariant culture so "1.5" reads the same everywhere.
+    /// Missing, or empty with no child elements, gives the type default. Whole numbers parse with
+    /// the current culture, decimals with the invariant culture so "1.5" reads the same everywhere.
     /// </summary>
     static object GetFieldValue(Type fieldType, XmlNode node)
     {
-        if (node == null || node.InnerText == null || node.InnerText == "")
+        if (node == null || node.InnerText == null || (node.InnerText == "" && node.SelectSingleNode("*") == null))
             return GetDefaultValue(fieldType);
         if (fieldType == typeof(int))
         {
@@ -379,8 +379,9 @@ public class XmlConfigReader
     }
 
     /// <summary>
-    /// Writes one self-closing unit element with every tagged member as an attribute. Values are
-    /// not escaped, and a null member throws.
+    /// Writes one self-closing unit element with every tagged member as an attribute, in the
+    /// invariant culture as the reader parses decimals. Values are not escaped, and a null member
+    /// is written empty.
     /// </summary>
     public static string ToSimpleXmlNode<T>(T value)
     {
@@ -394,7 +395,7 @@ public class XmlConfigReader
             var attr = item.GetCustomAttribute<XmlNodeAttribute>();
             if (attr == null)
                 continue;
-            string str = item.GetValue(value).ToString(); 
+            string str = Convert.ToString(item.GetValue(value), CultureInfo.InvariantCulture); 
             sb.Append(" ").Append(attr.NodeName).Append("=\"").Append(str).Append("\"");
         }
 
@@ -404,7 +405,7 @@ public class XmlConfigReader
             var attr = item.GetCustomAttribute<XmlNodeAttribute>();
             if (attr == null)
                 continue;
-            string str = item.GetValue(value).ToString();
+            string str = Convert.ToString(item.GetValue(value), CultureInfo.InvariantCulture);
             sb.Append(" ").Append(attr.NodeName).Append("=\"").Append(str).Append("\"");
         }
 

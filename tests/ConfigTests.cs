@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -43,5 +44,29 @@ public class ConfigTests : TestWorld
         Assert.Empty(row.events);
 
         Assert.Equal("", Assert.Single(XmlConfigReader.ReadXmlConfigs<ChapterNameConfig>("ChapterName")).name);
+    }
+
+    public class Shelf
+    {
+        [XmlNode(NodeName = "food")]
+        public FoodConfig[] foods;
+    }
+
+    [Fact]
+    public void ReaderParsesChildElementsAndWriterKeepsTheDecimalPoint()
+    {
+        EventConfig fire = XmlConfigReader.ReadXmlConfigs<EventConfig>("event").Single(e => e.eventId == 3);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        CultureInfo.CurrentCulture = comma;
+        string written = XmlConfigReader.ToSimpleXmlNode(fire);
+        CultureInfo.CurrentCulture = culture;
+        Assert.Contains("prop=\"0.05\"", written);
+
+        Application.dataPath = DataFolder(("Shelf", "\t<unit><food><unit ID=\"4\" cookTime=\"2\"/><unit ID=\"6\"/></food></unit>"));
+        Shelf shelf = Assert.Single(XmlConfigReader.ReadXmlConfigs<Shelf>("Shelf"));
+        Assert.Equal(new[] { 4, 6 }, shelf.foods.Select(f => f.id));
+        Assert.Equal(2, shelf.foods[0].cookTime);
     }
 }

@@ -47,6 +47,12 @@ public class LevelTests : TestWorld
         Assert.Empty(Wanted(player, 2));
         player.Wait(5);
         Assert.Equal(3, Wanted(player, 2).Length);
+
+        // a Main scene started with no Params falls back to level 1-1
+        typeof(Singleton<Params>).GetProperty("Instance").SetValue(null, null);
+        SceneManager.LoadScene("Main");
+        player.Wait(5);
+        Assert.True(GameManager.Instance.boGaming);
     }
 
     [Fact]

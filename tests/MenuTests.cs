@@ -97,6 +97,9 @@ public class MenuTests : TestWorld
         Params.Instance.LoadScene("Start");
         player.Wait(3);
         Assert.Equal("第一章", player.Find(Panel + "btnTitleCho/btn1/Text").GetComponent<Text>().text);
+        Assert.Equal(2, Params.Instance.chapter);
+        Assert.Equal("tab_chosen", SpriteOf(player, Panel + "btnTitleCho/btn2"));
+        Assert.Equal(2, player.Find(Grid).transform.childCount);
 
         player.Click(Panel + "btnRight");
         Params.Instance.LoadScene("Start");

@@ -152,7 +152,7 @@ namespace UnityEngine.Networking
     }
 
     /// <summary>Reads a file path or file:// address; there is no network here.</summary>
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         string url;
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
@@ -164,5 +164,6 @@ namespace UnityEngine.Networking
             isDone = true;
             return new AsyncOperation { doneValue = true, progressValue = 1 };
         }
+        public void Dispose() { }
     }
 }
