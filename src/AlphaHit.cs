@@ -9,7 +9,7 @@ public class AlphaHit : MonoBehaviour
 {
     private void Start()
     {
-        var Img = gameObject.GetComponent<Image>();
-        Img.alphaHitTestMinimumThreshold = Config.alphaThreshold;
+        var image = gameObject.GetComponent<Image>();
+        image.alphaHitTestMinimumThreshold = Config.alphaThreshold;
     }
 }

@@ -11,7 +11,7 @@ public class AudioManager : Singleton<AudioManager>
     private int currentScene = 0;
     public List<AudioClip> musics;
 
-    private float originVolumn;
+    private float originVolume;
     private bool toggleMark = true;
 
     private void Start()
@@ -21,7 +21,7 @@ public class AudioManager : Singleton<AudioManager>
         audioSource = gameObject.GetComponent<AudioSource>();
         audioSource.loop = true;
         // Remembered so unmuting restores the inspector volume rather than 1.
-        originVolumn = audioSource.volume;
+        originVolume = audioSource.volume;
     }
 
     private void Update()
@@ -52,7 +52,7 @@ public class AudioManager : Singleton<AudioManager>
             return;
         toggleMark = boToggle;
         if (toggleMark)
-            audioSource.volume = originVolumn;
+            audioSource.volume = originVolume;
         else
             audioSource.volume = 0;
     }

@@ -67,7 +67,7 @@ public class CatControl : MonoBehaviour, IPointerClickHandler, Pauser, DecTimeCo
                     state = 2;
                     stayCount = stayTime;
 
-                    if (!Singleton<RecordManager>.Instance.IfGuide(GuideEnum.GUIDE_CAT))
+                    if (!Singleton<RecordManager>.Instance.IsGuideDone(GuideEnum.GUIDE_CAT))
                     {
                         Singleton<GuideManager>.Instance.StartGuide(new CatGuide(gameObject));
                     }
@@ -200,7 +200,7 @@ public class CatControl : MonoBehaviour, IPointerClickHandler, Pauser, DecTimeCo
         if (state == 1 || state == 2)
         {
             // During the cat guide, clicks while the cat is still moving in are ignored.
-            if(!Singleton<RecordManager>.Instance.IfGuide(GuideEnum.GUIDE_CAT) && state == 1)
+            if(!Singleton<RecordManager>.Instance.IsGuideDone(GuideEnum.GUIDE_CAT) && state == 1)
             {
                 return;
             }

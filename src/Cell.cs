@@ -35,9 +35,9 @@ public class Cell : MonoBehaviour
     /// A blocked cell can never stay used: blocking clears boUsed, and SetUsed ignores blocked
     /// cells.
     /// </summary>
-    public void SetBlock(bool blockd)
+    public void SetBlock(bool boBlock)
     {
-        this.boBlock = blockd;
+        this.boBlock = boBlock;
         if (this.boBlock)
         {
             this.boUsed = false;

@@ -80,17 +80,17 @@ public class ChapterChoose : MonoBehaviour {
 
 		// The current tab gets chooseButton. Every other tab is shown only if ResourceManager
 		// reports at least one level for its chapter.
-		foreach (ChapterButton achapter in chapterObjs) {
-			if (achapter.chapter == chapter) {
-				achapter.gameObject.SetActive (true);
-				achapter.gameObject.GetComponent<Image> ().sprite = chooseButton;
+		foreach (ChapterButton chpButton in chapterObjs) {
+			if (chpButton.chapter == chapter) {
+				chpButton.gameObject.SetActive (true);
+				chpButton.gameObject.GetComponent<Image> ().sprite = chooseButton;
 
 			} else {
-				if (Singleton<ResourceManager>.Instance.GetChapterMaxSection(achapter.chapter) > 0) {
-					achapter.gameObject.SetActive (true);
-					achapter.gameObject.GetComponent<Image> ().sprite = emptyButton;
+				if (Singleton<ResourceManager>.Instance.GetChapterMaxSection(chpButton.chapter) > 0) {
+					chpButton.gameObject.SetActive (true);
+					chpButton.gameObject.GetComponent<Image> ().sprite = emptyButton;
 				} else {
-					achapter.gameObject.SetActive(false);
+					chpButton.gameObject.SetActive(false);
 				}
 			}
 		}
@@ -205,11 +205,11 @@ public class ChapterChoose : MonoBehaviour {
 			// more negative row by row.
 			int col = (i - 1) % 4 + 1;
 			int line = (i + 3) / 4;
-			GameObject spb = GameObject.Instantiate(sectionButtonPrefab, scrollContentRect);
+			GameObject sectionButton = GameObject.Instantiate(sectionButtonPrefab, scrollContentRect);
 			float localX = col * (Config.section_button_x + Config.section_space_x) - Config.section_button_x / 2f;
 			float localY = -line * (Config.section_button_y + Config.section_space_y) + Config.section_button_y / 2f;
-			spb.GetComponent<Transform> ().localPosition = new Vector3 (localX, localY, 0);
-			spb.GetComponent<SectionButton> ().SetSection (i);
+			sectionButton.GetComponent<Transform> ().localPosition = new Vector3 (localX, localY, 0);
+			sectionButton.GetComponent<SectionButton> ().SetSection (i);
 		}
 		// ScrollContent uses max_line to bound its row snapping.
 		scrollContent.max_line = lineCount;

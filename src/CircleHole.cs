@@ -6,16 +6,16 @@ using UnityEngine;
 public class CircleHole : Hole
 {
     public Vector2 centerPos = Vector2.zero;
-    public float len = 0;//半径
+    public float radius = 0;
     
     public Vector4 HoleParams()
     {
-        return new Vector4(centerPos.x, centerPos.y, len, 0);
+        return new Vector4(centerPos.x, centerPos.y, radius, 0);
     }
 
     public bool IsRaycastLocationValid(Vector3 pos)
     {
         // True outside the circle, so the mask blocks the click there.
-        return Vector2.Distance(pos, centerPos) >= len;
+        return Vector2.Distance(pos, centerPos) >= radius;
     }
 }

@@ -21,7 +21,7 @@ public class Fire : MonoBehaviour, IPointerClickHandler, Pauser
         Singleton<GameManager>.Instance.RegistPauser(this);
 
         // The fire tutorial runs only on the first fire the record has not yet marked as guided.
-        if (!Singleton<RecordManager>.Instance.IfGuide(GuideEnum.GUIDE_FIRE)) {
+        if (!Singleton<RecordManager>.Instance.IsGuideDone(GuideEnum.GUIDE_FIRE)) {
             GuideManager.Instance.StartGuide(new FireGuide(gameObject));
         }
     }

@@ -118,7 +118,7 @@ public class GameManager : Singleton<GameManager>
         boGaming = true;
         if (chapterConfig.chapter == 1 && chapterConfig.section == 1)
         {
-            if(!Singleton<RecordManager>.Instance.IfGuide(GuideEnum.GUIDE_ROOKIE))
+            if(!Singleton<RecordManager>.Instance.IsGuideDone(GuideEnum.GUIDE_ROOKIE))
             {
                 Singleton<GuideManager>.Instance.StartGuide(new RookieGuide());
             }

@@ -29,10 +29,10 @@ public class RecordManager : Singleton<RecordManager>
     #region 存档-读取
     private void ReadRecords()
     {
-        Record[] recordys = XmlConfigReader.ReadXmlConfigs<Record>("record", "record", true);
-        if (recordys != null)
+        Record[] storedRecords = XmlConfigReader.ReadXmlConfigs<Record>("record", "record", true);
+        if (storedRecords != null)
         {
-            foreach (Record record in recordys)
+            foreach (Record record in storedRecords)
             {
                 // Keyed by the combined chapter/section id; a duplicate entry overwrites the
                 // earlier one.
@@ -40,10 +40,10 @@ public class RecordManager : Singleton<RecordManager>
             }
         }
 
-        GuideRecord[] recordys2 = XmlConfigReader.ReadXmlConfigs<GuideRecord>("record", "guide", true);
-        if (recordys2 != null)
+        GuideRecord[] storedGuides = XmlConfigReader.ReadXmlConfigs<GuideRecord>("record", "guide", true);
+        if (storedGuides != null)
         {
-            foreach (GuideRecord guide in recordys2)
+            foreach (GuideRecord guide in storedGuides)
             {
                 guideRecords[guide.guideId] = guide;
             }
@@ -117,7 +117,7 @@ public class RecordManager : Singleton<RecordManager>
     /// </summary>
     /// <param name="guideEnum"></param>
     /// <returns></returns>
-    public bool IfGuide(GuideEnum guideEnum)
+    public bool IsGuideDone(GuideEnum guideEnum)
     {
         // A missing guide counts as not done.
         if (guideRecords.ContainsKey((int)guideEnum))
@@ -155,13 +155,13 @@ public class RecordManager : Singleton<RecordManager>
         }
         stringBuilder.AppendLine("</def>");
         //需要写入的目录
-        String direction = Application.persistentDataPath + "/record/";
-        if (!Directory.Exists(direction))
+        String directory = Application.persistentDataPath + "/record/";
+        if (!Directory.Exists(directory))
         {
-            Directory.CreateDirectory(direction);
+            Directory.CreateDirectory(directory);
         }
         // FileMode.Create truncates, so the file always holds exactly the current dictionary.
-        FileStream fileStream = new FileStream(direction + "guide.xml", FileMode.Create, FileAccess.ReadWrite);
+        FileStream fileStream = new FileStream(directory + "guide.xml", FileMode.Create, FileAccess.ReadWrite);
         StreamWriter streamWriter = new StreamWriter(fileStream);
         streamWriter.WriteLine(stringBuilder.ToString());
         // Closing the writer also closes the stream and flushes it.
@@ -185,12 +185,12 @@ public class RecordManager : Singleton<RecordManager>
         }
         stringBuilder.AppendLine("</def>");
         //需要写入的目录
-        String direction = Application.persistentDataPath + "/record/";
-        if (!Directory.Exists(direction))
+        String directory = Application.persistentDataPath + "/record/";
+        if (!Directory.Exists(directory))
         {
-            Directory.CreateDirectory(direction);
+            Directory.CreateDirectory(directory);
         }
-        FileStream fileStream = new FileStream(direction + "record.xml", FileMode.Create, FileAccess.ReadWrite);
+        FileStream fileStream = new FileStream(directory + "record.xml", FileMode.Create, FileAccess.ReadWrite);
         StreamWriter streamWriter = new StreamWriter(fileStream);
         streamWriter.WriteLine(stringBuilder.ToString());
         streamWriter.Close();

@@ -48,16 +48,16 @@ public class ResourceManager : Singleton<ResourceManager>
 
     private void LoadAllConfigs()
     {
-        ChapterNameConfig[] cfgs1 = XmlConfigReader.ReadXmlConfigs<ChapterNameConfig>("ChapterName");
-        foreach (var cfg in cfgs1)
+        ChapterNameConfig[] chapterNameRows = XmlConfigReader.ReadXmlConfigs<ChapterNameConfig>("ChapterName");
+        foreach (var cfg in chapterNameRows)
         {
             // A later entry with the same key overwrites an earlier one; no duplicate check is
             // made.
             chapterNameConfigs[cfg.chapter] = cfg;
         }
 
-        ChapterSectionConfig[] cfgs2 = XmlConfigReader.ReadXmlConfigs<ChapterSectionConfig>("Chapter");
-        foreach (var cfg in cfgs2)
+        ChapterSectionConfig[] chapterRows = XmlConfigReader.ReadXmlConfigs<ChapterSectionConfig>("Chapter");
+        foreach (var cfg in chapterRows)
         {
             // Keyed by the combined id from Id(), which GetChapterConfig rebuilds with GetId, so
             // both must stay in step.
@@ -78,23 +78,23 @@ public class ResourceManager : Singleton<ResourceManager>
             }
         }
 
-        RoleConfig[] cfgs3 = XmlConfigReader.ReadXmlConfigs<RoleConfig>("Role");
-        foreach (var cfg in cfgs3)
+        RoleConfig[] roleRows = XmlConfigReader.ReadXmlConfigs<RoleConfig>("Role");
+        foreach (var cfg in roleRows)
         {
             roleConfigs[cfg.id] = cfg;
-            // Sprites are loaded at config time, so role sprites are ready before any role
-            // appears.
-            cfg.LoadSprites();
+            // Controllers are loaded at config time, so role animations are ready before any
+            // role appears.
+            cfg.LoadController();
         }
 
-        FoodConfig[] cfgs4 = XmlConfigReader.ReadXmlConfigs<FoodConfig>("Item");
-        foreach (var cfg in cfgs4)
+        FoodConfig[] foodRows = XmlConfigReader.ReadXmlConfigs<FoodConfig>("Item");
+        foreach (var cfg in foodRows)
         {
             foodConfigs[cfg.id] = cfg;
         }
 
-        EventConfig[] cfgs5 = XmlConfigReader.ReadXmlConfigs<EventConfig>("event");
-        foreach (var cfg in cfgs5)
+        EventConfig[] eventRows = XmlConfigReader.ReadXmlConfigs<EventConfig>("event");
+        foreach (var cfg in eventRows)
         {
             eventConfigs[cfg.eventId] = cfg;
         }

@@ -323,14 +323,14 @@ public class Role : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
         {
             Singleton<SoundManager>.Instance.PlaySound(SoundEnum.CUSTOM_COME);
 
-            if (!Singleton<RecordManager>.Instance.IfGuide(GuideEnum.GUIDE_GOLDEN)&&boGolden)
+            if (!Singleton<RecordManager>.Instance.IsGuideDone(GuideEnum.GUIDE_GOLDEN)&&boGolden)
             {
                 Singleton<GuideManager>.Instance.StartGuide(new GoldenGuide(gameObject));
             }
         }
         else
         {
-            if (!Singleton<RecordManager>.Instance.IfGuide(GuideEnum.GUIDE_GOLDEN) && boGolden)
+            if (!Singleton<RecordManager>.Instance.IsGuideDone(GuideEnum.GUIDE_GOLDEN) && boGolden)
             {
                 // At start the game may not be running yet, so the golden guide waits for it.
                 StartCoroutine(WaitTriggerGuide());

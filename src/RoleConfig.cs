@@ -19,7 +19,7 @@ public class RoleConfig
     /// end, and every clip calls OnClipStart at time 0. Events are added to shared clip assets, so
     /// calling this more than once adds duplicates.
     /// </summary>
-    public void LoadSprites()
+    public void LoadController()
     {
         controller = Resources.Load<RuntimeAnimatorController>("Animation/role" + id + "/role-ani-" + id);
         if (controller == null)

@@ -158,7 +158,7 @@ public class RookieGuide : Guide
             circleHole.centerPos = CommonTools.OtherCanvasPlace(placeTransform, maskTransform,
                 CommonTools.GetRootPosition(placeObj.transform));
             // Circle radius in mask units, about one button.
-            circleHole.len = 80;
+            circleHole.radius = 80;
             coverMask.AddHole(circleHole);
         }
         

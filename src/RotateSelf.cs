@@ -12,7 +12,7 @@ public class RotateSelf : MonoBehaviour, Pauser
     public byte rotatetype;
     float baseRotateZ;
 
-    float goside;
+    float direction;
     bool boGo = true;
     bool boEnd = false;
     float currentRotateAbs = 0;
@@ -30,7 +30,7 @@ public class RotateSelf : MonoBehaviour, Pauser
             Singleton<GameManager>.Instance.RegistPauser(this);
         baseRotateZ = transform.rotation.eulerAngles.z;
         // Sign of speed: +1 or -1. Only valid when speed is nonzero; Update skips speed 0.
-        goside = speed / Mathf.Abs(speed);
+        direction = speed / Mathf.Abs(speed);
     }
 
     private void Update()
@@ -45,7 +45,7 @@ public class RotateSelf : MonoBehaviour, Pauser
             // base 10 and positive speed ends at 40.
             if (currentRotateAbs + Mathf.Abs(curSpeed)>= rotateValue)
             {
-                var vecRotateZ = baseRotateZ + rotateValue * goside;
+                var vecRotateZ = baseRotateZ + rotateValue * direction;
                 transform.rotation = Quaternion.Euler(new Vector3(0, 0, vecRotateZ));
                 boGo = false;
                 if (rotatetype == 1)

@@ -63,14 +63,14 @@ public class SectionButton : MonoBehaviour, IPointerClickHandler {
 			rightNum.gameObject.SetActive (false);
 			lockImage.gameObject.SetActive (true);
 
-			foreach (Image achart in stars) {
-				achart.gameObject.SetActive (false);
+			foreach (Image starImage in stars) {
+				starImage.gameObject.SetActive (false);
 			}
 		} else {
 			lockImage.gameObject.SetActive (false);
 
-			foreach (Image achart in stars) {
-				achart.gameObject.SetActive (true);
+			foreach (Image starImage in stars) {
+				starImage.gameObject.SetActive (true);
 			}
 
 			// Two-digit levels split into tens and ones; level 12 shows '1' on the left and '2' on

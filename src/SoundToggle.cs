@@ -7,8 +7,8 @@ using UnityEngine.UI;
 public class SoundToggle : MonoBehaviour {
     // Use this for initialization
     void Start () {
-        Toggle tg = gameObject.GetComponent<Toggle>();
-        tg.onValueChanged.AddListener((ifSelect)=> {
+        Toggle toggle = gameObject.GetComponent<Toggle>();
+        toggle.onValueChanged.AddListener((ifSelect)=> {
             OnSoundToggleChange(ifSelect);
         });
 

@@ -281,7 +281,7 @@ public class EventTests : TestWorld
         Assert.False(rect.IsRaycastLocationValid(new Vector3(59, 39, 0)));
         Assert.True(rect.IsRaycastLocationValid(new Vector3(60, 20, 0)));
         Assert.True(rect.IsRaycastLocationValid(new Vector3(10, 41, 0)));
-        var circle = new CircleHole { centerPos = new Vector2(-100, 0), len = 50 };
+        var circle = new CircleHole { centerPos = new Vector2(-100, 0), radius = 50 };
         Assert.False(circle.IsRaycastLocationValid(new Vector3(-130, 39, 0)));
         Assert.True(circle.IsRaycastLocationValid(new Vector3(-100, 50, 0)));
 

@@ -281,7 +281,7 @@ public class MenuTests : TestWorld
         StartPlayer();
         Assert.Equal(3, RecordManager.Instance.GetHistoryStar(1, 2));
         Assert.Equal(0, RecordManager.Instance.GetHistoryStar(1, 3));
-        Assert.True(RecordManager.Instance.IfGuide(GuideEnum.GUIDE_CAT));
-        Assert.False(RecordManager.Instance.IfGuide(GuideEnum.GUIDE_FIRE));
+        Assert.True(RecordManager.Instance.IsGuideDone(GuideEnum.GUIDE_CAT));
+        Assert.False(RecordManager.Instance.IsGuideDone(GuideEnum.GUIDE_FIRE));
     }
 }
