@@ -24,7 +24,6 @@ public class CatGuide : Guide
         coverMask.gameObject.SetActive(true);
         coverMask.ClearHoles();
         Singleton<GameManager>.Instance.GamePause(true);
-        this.coverMask = coverMask;
 
         guideMessage = Object.Instantiate(Singleton<GuideManager>.Instance.guideMessagePrefab,
             coverMask.gameObject.GetRoot().transform);

@@ -106,8 +106,7 @@ public static class CommonTools
     public static Sprite LoadSprite(string filename)
     {
         var tex = Resources.Load<Texture2D>(filename);
-        var sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
-        return sprite;
+        return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
     }
 
     /// <summary>

@@ -33,7 +33,7 @@ public class EventManager : Singleton<EventManager>
             EventConfig config = Singleton<ResourceManager>.Instance.GetEventConfig(eventId);
             switch (config.eventType)
             {
-                case 1:
+                case EventConfig.EVENT_GOLDPLATE:
                     if (goldenPlateEvent == null)
                     {
                         goldenPlateEvent = (GoldenPlateEventConfig)config;
@@ -43,7 +43,7 @@ public class EventManager : Singleton<EventManager>
                         Debug.LogError("[RepeatEventType] goldenPlateEvent ch=" + Params.Instance.chapter + "sec=" + Params.Instance.section);
                     }
                     break;
-                case 2:
+                case EventConfig.EVENT_CAT:
                     if (catEvent == null)
                     {
                         catEvent = (CatEventConfig)config;
@@ -53,7 +53,7 @@ public class EventManager : Singleton<EventManager>
                         Debug.LogError("[RepeatEventType] catEvent ch=" + Params.Instance.chapter + "sec=" + Params.Instance.section);
                     }
                     break;
-                case 3:
+                case EventConfig.EVENT_FIRE:
                     if (fireEvent == null)
                     {
                         fireEvent = (FireEventConfig)config;

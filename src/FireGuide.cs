@@ -29,7 +29,6 @@ class FireGuide : Guide
         Singleton<GameManager>.Instance.GamePause(true);
         // Keeps the flame animating at normal speed even with the game paused.
         fire.GetComponent<Fire>().animator.speed = 1.0f;
-        this.coverMask = coverMask;
 
         guideMessage = Object.Instantiate(Singleton<GuideManager>.Instance.guideMessagePrefab,
             coverMask.gameObject.GetRoot().transform);

@@ -20,7 +20,6 @@ public class GoldenGuide : Guide
         this.coverMask = coverMask;
         coverMask.gameObject.SetActive(true);
         Singleton<GameManager>.Instance.GamePause(true);
-        this.coverMask = coverMask;
 
         guideMessage = Object.Instantiate(Singleton<GuideManager>.Instance.guideMessagePrefab,
             coverMask.gameObject.GetRoot().transform);

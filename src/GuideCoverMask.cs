@@ -24,7 +24,7 @@ public class GuideCoverMask : MonoBehaviour, ICanvasRaycastFilter
         holes.Add(hole);
 
         // Holes fill slots in the order they were added; the first hole goes to _Hole1.
-        string paramName = "_Hole" + (holes.Count).ToString();
+        string paramName = "_Hole" + holes.Count.ToString();
         material.SetVector(paramName, hole.HoleParams());
     }
 

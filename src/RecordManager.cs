@@ -139,7 +139,7 @@ public class RecordManager : Singleton<RecordManager>
         else
         {
             GuideRecord guideRecord = new GuideRecord();
-            guideRecord.guideId = ((int)(guideEnum));
+            guideRecord.guideId = (int)guideEnum;
             guideRecord.done = 1;
             guideRecords[(int)guideEnum] = guideRecord;
 

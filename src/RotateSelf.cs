@@ -67,8 +67,7 @@ public class RotateSelf : MonoBehaviour, Pauser
             var curSpeed = -speed * Time.deltaTime;
             if (currentRotateAbs + Mathf.Abs(curSpeed) >= rotateValue)
             {
-                var vecRotateZ = baseRotateZ;
-                transform.rotation = Quaternion.Euler(new Vector3(0, 0, vecRotateZ));
+                transform.rotation = Quaternion.Euler(new Vector3(0, 0, baseRotateZ));
                 boGo = true;
                 if (rotatetype == 2)
                     boEnd = true;

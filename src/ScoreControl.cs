@@ -95,7 +95,7 @@ public class ScoreControl : MonoBehaviour, GameInitializer {
 					} else {
 						int fromScore = i >= 2 ? scoreStar [i - 2] : 0;
 						int toScore = scoreStar [i - 1];
-						proc.value = (float)(score - fromScore) / (float)(toScore - fromScore);
+						proc.value = (float)(score - fromScore) / (toScore - fromScore);
 					}
 
 					fullStars [i - 1].SetActive (false);

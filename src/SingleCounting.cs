@@ -98,7 +98,7 @@ public class SingleCounting : MonoBehaviour
     private void RefreshState()
     {
         // A totalSeconds of 0 makes this a division by zero: 0/0 is NaN, not 0.
-        countingSlider.value = (float)(nowSeconds) / totalSeconds;
+        countingSlider.value = (float)nowSeconds / totalSeconds;
         countingText.text = nowSeconds.ToString();
     }
 

@@ -371,8 +371,7 @@ public class XmlConfigReader
         }
         else if (fieldType.IsArray)
         {
-            var arr = Array.CreateInstance(fieldType.GetElementType(), 0);
-            return arr;
+            return Array.CreateInstance(fieldType.GetElementType(), 0);
         }
         else
             return null;
